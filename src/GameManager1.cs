@@ -1,6 +1,8 @@
 using UnityEngine;
 
 public enum Version { demo, free, full }
+public enum AndroidVersion { }
+public enum OtherVersion { }
 /// <summary>
 /// Unity serializes enums as integers, so reordering entries remaps saved choices.
 /// </summary>

@@ -1,24 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-public enum Sound
-{
-	click
-	, bamboo
-	, circle
-	, greendragon
-	, reddragon
-	, whitedragon
-	, badtile
-	, endgame
-	, character
-	, season
-	, wind
-	, win1
-	, win2
-	, fail1
-	, fail2
-}
 /// <summary>
 /// One persistent object plays one-shot effects through a single AudioSource, so each new sound
 /// replaces the previous one.
