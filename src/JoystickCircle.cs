@@ -389,11 +389,10 @@ public class JoystickCircle : MonoBehaviour
 			return;
 		}
 
-        // Cleared on every mouse-path frame so that a release triggers exactly one Reset.
-        isResetPreviously = false;
-
 		if(Input.GetMouseButton(0))
 		{
+			// Cleared on every frame the button is held so that a release triggers exactly one Reset.
+			isResetPreviously = false;
 			hasTouchOnButton = false;				
 			
 			// Calculations of the touch event
