@@ -657,8 +657,8 @@ public class GameGUI : MonoBehaviour {
 	/// </summary>
 	public void randomlyRearrangeAllPuzzleTiles() {
 		for(int i = 0; (i <= (puzzletiles - 1)); i++) {
-			int quien1 = UnityEngine.Random.Range(0, puzzletiles-1);
-			int quien2 = UnityEngine.Random.Range(0, puzzletiles-1);
+			int quien1 = UnityEngine.Random.Range(0, puzzletiles);
+			int quien2 = UnityEngine.Random.Range(0, puzzletiles);
 
 			GameObject go1 = arrayTilesInPuzzle[quien1];
 			GameObject go2 = arrayTilesInPuzzle[quien2];
