@@ -171,17 +171,6 @@ public class JobTests {
 
 	[Fact]
 	public void SetupScaleFitsAnIPhoneTextureToAnIPadScreen() {
-		Screen.width = 1024;
-		Screen.height = 768;
-		Transform scaled = null;
-		Player.LoadScene(() => {
-			GameObject background = new GameObject("Background");
-			background.AddComponent<GUITexture>();
-			SetupScale setup = background.AddComponent<SetupScale>();
-			setup.aspectRatioTypeInEditorMode = SetupScale.AspectRatioExtended.iPhones;
-			scaled = background.transform;
-		});
-		Assert.Equal(1, scaled.localScale.x);
-		Assert.Equal(8 / 9.0, scaled.localScale.y, 5);
+		Play.At(1, 4 / 9f, 1, Play.Scaled(1024, 768, SetupScale.AspectRatioExtended.iPhones, SetupScale.ScaleModeExtended.ScaleToFit));
 	}
 }

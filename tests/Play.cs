@@ -42,6 +42,23 @@ static class Play {
 		Player.Frame();
 	}
 
+	/// <summary>Loads a scene of one GUITexture with SetupScale, authored as given.</summary>
+	public static Vector3 Scaled(int width, int height, SetupScale.AspectRatioExtended authored, SetupScale.ScaleModeExtended mode) {
+		Screen.width = width;
+		Screen.height = height;
+		Transform scaled = null;
+		Player.LoadScene(() => {
+			GameObject background = new GameObject("Background");
+			background.AddComponent<GUITexture>();
+			background.transform.localScale = new Vector3(1, 0.5f, 1);
+			SetupScale setup = background.AddComponent<SetupScale>();
+			setup.aspectRatioTypeInEditorMode = authored;
+			setup.scalingMode = mode;
+			scaled = background.transform;
+		});
+		return scaled.localScale;
+	}
+
 	public static void At(float x, float y, float z, Vector3 position) {
 		Assert.Equal(x, position.x, 4);
 		Assert.Equal(y, position.y, 4);

@@ -231,34 +231,18 @@ public class RuleTests {
 		}
 	}
 
-	static Vector3 Scaled(int width, int height, SetupScale.AspectRatioExtended authored, SetupScale.ScaleModeExtended mode) {
-		Screen.width = width;
-		Screen.height = height;
-		Transform scaled = null;
-		Player.LoadScene(() => {
-			GameObject background = new GameObject("Background");
-			background.AddComponent<GUITexture>();
-			background.transform.localScale = new Vector3(1, 0.5f, 1);
-			SetupScale setup = background.AddComponent<SetupScale>();
-			setup.aspectRatioTypeInEditorMode = authored;
-			setup.scalingMode = mode;
-			scaled = background.transform;
-		});
-		return scaled.localScale;
-	}
-
 	[Fact]
 	public void SetupScaleFillsWidensAndLeavesOtherCasesAlone() {
-		Play.At(1.125f, 0.5f, 1, Scaled(1024, 768, SetupScale.AspectRatioExtended.iPhones, SetupScale.ScaleModeExtended.ScaleToFill));
-		Play.At(1, 0.5f, 1, Scaled(960, 640, SetupScale.AspectRatioExtended.iPad, SetupScale.ScaleModeExtended.ScaleToFit));
-		Play.At(1, 0.5f, 1, Scaled(1000, 700, SetupScale.AspectRatioExtended.iPhones, SetupScale.ScaleModeExtended.ScaleToFit));
-		Play.At(1, 0.5f, 1, Scaled(1024, 768, SetupScale.AspectRatioExtended.iPhones, SetupScale.ScaleModeExtended.NAN));
+		Play.At(1.125f, 0.5f, 1, Play.Scaled(1024, 768, SetupScale.AspectRatioExtended.iPhones, SetupScale.ScaleModeExtended.ScaleToFill));
+		Play.At(1, 0.5f, 1, Play.Scaled(960, 640, SetupScale.AspectRatioExtended.iPad, SetupScale.ScaleModeExtended.ScaleToFit));
+		Play.At(1, 0.5f, 1, Play.Scaled(1000, 700, SetupScale.AspectRatioExtended.iPhones, SetupScale.ScaleModeExtended.ScaleToFit));
+		Play.At(1, 0.5f, 1, Play.Scaled(1024, 768, SetupScale.AspectRatioExtended.iPhones, SetupScale.ScaleModeExtended.NAN));
 
 		TextWriter console = Console.Error;
 		StringWriter errors = new StringWriter();
 		Console.SetError(errors);
 		try {
-			Play.At(1, 0.5f, 1, Scaled(1024, 768, SetupScale.AspectRatioExtended.NAN, SetupScale.ScaleModeExtended.ScaleToFit));
+			Play.At(1, 0.5f, 1, Play.Scaled(1024, 768, SetupScale.AspectRatioExtended.NAN, SetupScale.ScaleModeExtended.ScaleToFit));
 		} finally {
 			Console.SetError(console);
 		}
