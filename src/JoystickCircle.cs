@@ -399,7 +399,8 @@ public class JoystickCircle : MonoBehaviour
 			touchPositionFinger = new Vector2(Input.mousePosition.x, Input.mousePosition.y) - touchOffset;
 			isHitOnRect = areaAvailable.Contains(touchPositionFinger);
 	
-			if(isHitOnRect && lastFingerId == -1)
+			// Only the frame the button goes down counts as a tap, as a touch counts only as it begins.
+			if(isHitOnRect && lastFingerId == -1 && Input.GetMouseButtonDown(0))
 			{
 				lastTapTime	= tapTime;
 				tapTime  	= Time.time;
@@ -522,8 +523,10 @@ public class JoystickCircle : MonoBehaviour
 					hasTouchOnButton = true;				
 		            showThumbFinger(touchPositionFinger);
 				}
-				else
+				else if (lastFingerId == -1)
 				{
+					// A touch outside the area with no owner keeps the joystick reset; another
+					// finger leaves the owner's joystick alone.
 					Reset();
 					isResetPreviously = true;
 				}

@@ -113,7 +113,9 @@ namespace UnityEngine {
 
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
+		internal static bool leftButtonHeldBefore;
 		public static bool GetMouseButton(int button) { return button == 0 && leftButtonHeld; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && leftButtonHeld && !leftButtonHeldBefore; }
 		public static int touchCount { get { return touches.Count; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
 	}

@@ -52,7 +52,8 @@ namespace UnityEngine {
 		}
 
 		/// <summary>One frame: time moves on by Time.deltaTime, then Start, Update, coroutines,
-		/// InvokeRepeating and OnGUI run; the keys pressed in the frame are cleared.</summary>
+		/// InvokeRepeating and OnGUI run; the keys pressed in the frame are cleared and the mouse button's
+		/// state is kept for the next frame's GetMouseButtonDown.</summary>
 		public static void Frame() {
 			now += Time.deltaTime;
 			frame++;
@@ -82,6 +83,7 @@ namespace UnityEngine {
 			}
 			Input.keysDown.Clear();
 			Input.keysUp.Clear();
+			Input.leftButtonHeldBefore = Input.leftButtonHeld;
 		}
 
 		internal static void Awake(Component component) {

@@ -144,6 +144,12 @@ public class JobTests {
 		Play.Mouse(500, 400);
 		Assert.Equal(60, Camera.main.fov);
 		Assert.Equal(Quaternion.Euler(0, 0, 0), gui.centroCamera.transform.rotation);
+		// Held on after the double press, the button drives the joystick and resets nothing more.
+		Camera.main.fov = 30;
+		Play.Mouse(500, 400);
+		Play.Mouse(560, 400);
+		Assert.Equal(30, Camera.main.fov);
+		Assert.Equal(60 / 102.4, stick.outputForce, 5);
 	}
 
 	[Fact]

@@ -210,6 +210,10 @@ public class RuleTests {
 		Play.Frames(1);
 		Assert.Equal((0f, 50 / 102.4f), (stick.outputAngleRad, stick.outputForce));
 		Assert.Equal(3, stick.lastFingerId);
+		// A second finger leaves the joystick with the first.
+		Input.touches.Add(new Touch { position = new Vector2(800, 200), fingerId = 4, phase = TouchPhase.Began });
+		Play.Frames(1);
+		Assert.Equal((0f, 50 / 102.4f, 3), (stick.outputAngleRad, stick.outputForce, stick.lastFingerId));
 
 		Input.touches.Clear();
 		Play.Frames(1);
