@@ -76,13 +76,14 @@ public class SetupScale : MonoBehaviour
 		
 		aspectRatioTypeInCurrentDevice = AspectRatioExtended.NAN;
 		
-		// Exact float comparison: only screens whose width/height is exactly 1.5 (e.g. 960x640) or
-		// 4/3 (e.g. 1024x768) are classified. Every other screen stays NAN and is never rescaled.
-		if(aspectScreen == (float)1.5 || aspectScreen == (float)1.5)
+		// Exact float comparison: only screens whose width/height is exactly 3:2 or 2:3 (e.g. 960x640,
+		// 640x960) or 4:3 or 3:4 (e.g. 1024x768, 768x1024) are classified. Every other screen stays
+		// NAN and is never rescaled.
+		if(aspectScreen == (float)1.5 || aspectScreen == 2f / 3f)
 		{
 			aspectRatioTypeInCurrentDevice = AspectRatioExtended.iPhones;
 		}
-		else if(aspectScreen == 4f / 3f || aspectScreen == 4f / 3f)
+		else if(aspectScreen == 4f / 3f || aspectScreen == 3f / 4f)
 		{
 			aspectRatioTypeInCurrentDevice = AspectRatioExtended.iPad;
 		}
