@@ -47,7 +47,7 @@ public class SoundEffect : MonoBehaviour
 	
 	/// <summary>
 	/// Stops the current clip, then starts the matching loader coroutine. It returns the static
-	/// timeOfSound.
+	/// timeOfSound, the new clip's length in seconds.
 	/// </summary>
 	public static float Play(Sound soundName)
 	{
@@ -111,6 +111,8 @@ public class SoundEffect : MonoBehaviour
 				Instance.StartCoroutine(Instance.Fail2());
 				break;
 			}
+			// The coroutine has set the clip by now, so callers can wait for as long as it plays.
+			timeOfSound = Instance._audio.clip.length;
 		}
 
 		return timeOfSound;

@@ -169,7 +169,9 @@ namespace UnityEngine {
 		public string text;
 	}
 
-	public class AudioClip : Object { }
+	public class AudioClip : Object {
+		public float length;
+	}
 	public class Material : Object { }
 	public class Texture : Object { }
 	public class GUISkin : Object { }
